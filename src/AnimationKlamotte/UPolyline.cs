@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AnimationKlamotte {
+    public class UPolyLine : UEditorBase {
+        public PolyLine line;
+        public Vector3[] coords;
+    }
+}
