@@ -49,7 +49,7 @@ namespace AnimationKlamotte
 		public float realEnd {
 			// One pass times loops. For example, start 2, end 5 and loops 3 give 11.
 			get { return start + duration; }
-			set { end = start + (cropEnd-cropStart)*loops/(value-start); }
+			set { end = start + (value-start)/loops; }
 		}
 
 		public float duration {
@@ -154,7 +154,7 @@ namespace AnimationKlamotte
 			
 			// if x is before the beginning of the clip, use the start.
 			if (cycles < 0.0f && preInfinity == AnimInfinity.linear)
-				keyPos = cropStart;
+				keyPos = 0.0f;
 				
 			// if x is within the number of loops, finite end repetitions
 			if (cycles <= loops) {
@@ -170,17 +170,19 @@ namespace AnimationKlamotte
 				// Past the last loop, postInfinity decides. Linear holds the end value.
 				curInfinity = postInfinity;
 				if (postInfinity == AnimInfinity.linear)
-					keyPos = cropEnd;
+					keyPos = range;
 			}
 
 
 			/// hard edit to break wrap
 			if (keyPos != range || curInfinity != AnimInfinity.linear)
-				keyPos = (keyPos % range) + cropStart;
+				keyPos = (keyPos % range);
+			// from time along the clip to curve time
+			keyPos += cropStart;
 			
 			/// perform the second loop back
 			if (curInfinity == AnimInfinity.oscillate && (int)cycles % 2 == 1)
-				keyPos = cropEnd - keyPos;
+				keyPos = cropEnd + cropStart - keyPos;
 
 			// Curves with fewer than two polyline points leave a null entry.
 			var outValues = new float[animationCurves.Length][];

@@ -56,17 +56,15 @@ namespace AnimationKlamotte
 		public override PolyLine AsPolyLine(BezierConversion mode, float argument) {
 		
 			// _Retimed fills slot 2 of this class's array. _Drawable and _Resampled are base
-			// methods and fill the base's own _lines.
+			// methods and fill the base's own _lines, which the base's AsPolyLine allocates.
 			if (_lines[(int)mode] == null)
 				_lines[(int)mode] = new PolyLine();
 		
 			switch (mode) {
-				case BezierConversion.Resampled :		
-					return _Resampled(argument);
 				case BezierConversion.Axial :
 					return _Retimed(argument);
 				default :
-					return _Drawable(argument);
+					return base.AsPolyLine(mode, argument);
 			}
 		}
 		

@@ -242,10 +242,10 @@ namespace AnimationKlamotte
 			while(true){
 			
 				var maybeCoord = ValueAtParam(interval);
-				// get the length of the distance between points
+				// get the squared length of the distance between points
 				var adjDistance = 0.0f;
 				for (int i = 0; i < curCoord.Length; i++)
-					adjDistance += (maybeCoord[i] - curCoord[i]);
+					adjDistance += (maybeCoord[i] - curCoord[i]) * (maybeCoord[i] - curCoord[i]);
 				
 				// too far, look lower
 				if (adjDistance - sampleTolerance > sampleStep) {
@@ -274,7 +274,9 @@ namespace AnimationKlamotte
 				}
 			}
 			
-			outCoords.Add (ValueAtParam(maxParameter));
+			// the end is added unless the last sample already is the end point itself
+			if (curCoord != ValueAtParam(maxParameter))
+				outCoords.Add (ValueAtParam(maxParameter));
 			
 			// repurpose the coords list into a new polyline
 			_lines[1].SetCoords(outCoords);
