@@ -101,11 +101,11 @@ public class UPlaybackControl : UEditorBase {
         
         for (int i = 0; i < tmpMessageActive; i++) {
             if (messageIsRepeating[i]) {
-                // Fires when (time - messageFrequency) modulo messageOffsets wraps to a smaller
+                // Fires when (time - messageOffsets) modulo messageFrequency wraps to a smaller
                 // value than on the last frame. With messageOffsets 2 and messageFrequency 0.5,
-                // going from 2.4 to 2.6 moves the phase from 1.9 to 0.1, so the message is sent
-                // once. A zero messageOffsets gives NaN, and the message never fires.
-                if ((EditorTime.time - messageFrequency[i]) % messageOffsets[i] < (_previousTime - messageFrequency[i]) % messageOffsets[i]) {
+                // going from 2.4 to 2.6 moves the phase from 0.4 to 0.1, so the message is sent
+                // once a period. A zero messageFrequency gives NaN, and the message never fires.
+                if ((EditorTime.time - messageOffsets[i]) % messageFrequency[i] < (_previousTime - messageOffsets[i]) % messageFrequency[i]) {
                     messageTargets[i].SendMessage(messages[i], SendMessageOptions.DontRequireReceiver);
                 }
             } else {
@@ -153,7 +153,7 @@ public class UPlaybackControl : UEditorBase {
                 // starts later, the last clip is used. Each target samples at most one clip per
                 // frame.
                 AnimationClip curClip = null;
-                if (clipsPerTarget[i].offsets[j] > EditorTime.time) {
+                if (clipsPerTarget[i].offsets[j] + globalOffset > EditorTime.time) {
                     // this clip starts later, search the bank for clips to the left
                     if (j == 0) {
                         // there are no more strides, just grab the very first clip
