@@ -10,8 +10,14 @@ public class Receiver : MonoBehaviour {
 }
 
 public class PlaybackTests {
-	// Scrubs the editor clock so that EditorTime.time reads t.
-	static void At(float t) { EditorTime.editorTime = t * 40f / 29f; }
+	// EditorTime's timeScale; scrubbing the editor clock to t * Scale makes EditorTime.time read t.
+	const float Scale = 40f / 29f;
+	static void At(float t) { EditorTime.editorTime = t * Scale; }
+	static AudioSource Soundtrack() {
+		var camera = Make(Vector3.zero);
+		camera.AddComponent<Camera>();
+		return camera.AddComponent<AudioSource>();
+	}
 	static AnimationClip Clip() { return new AnimationClip { length = 3 }; }
 	static PlaybackSequence Sequence(AnimationClip[] clips, float[] offsets, float[] scales) {
 		return new PlaybackSequence { clips = clips, offsets = offsets, scales = scales };
@@ -74,31 +80,27 @@ public class PlaybackTests {
 	[Fact]
 	public void PlayModeClockFollowsTheAudio() {
 		Application.isPlaying = true;
-		var camera = Make(Vector3.zero);
-		camera.AddComponent<Camera>();
-		var audio = camera.AddComponent<AudioSource>();
+		var audio = Soundtrack();
 		audio.clip = new AudioClip { length = 42 };
 		audio.isPlaying = true;
 		for (var i = 0; i < 100; i++) {
 			audio.time = 1 + i * 0.01f;
 			Time.time = audio.time - 0.5f;
-			Assert.Equal(audio.time / EditorTime.timeScale, EditorTime.time, 5);
+			Assert.Equal(audio.time / Scale, EditorTime.time, 5);
 		}
 		Time.time = 10;
-		Assert.Equal(10.5f / EditorTime.timeScale, EditorTime.time, 4);
+		Assert.Equal(10.5f / Scale, EditorTime.time, 4);
 
 		audio.isPlaying = false;
 		Assert.Equal(42f, EditorTime.time);
 		Make(Vector3.zero).AddComponent<Camera>();
-		Assert.Equal(10f / EditorTime.timeScale, EditorTime.time, 5);
+		Assert.Equal(10f / Scale, EditorTime.time, 5);
 	}
 
 	[Fact]
 	public void AudioOffsetMovesTheSoundtrack() {
 		Application.isPlaying = false;
-		var camera = Make(Vector3.zero);
-		camera.AddComponent<Camera>();
-		var audio = camera.AddComponent<AudioSource>();
+		var audio = Soundtrack();
 		audio.time = 5;
 		var holder = Make(Vector3.zero);
 		var offset = holder.AddComponent<AudioOffset>();
