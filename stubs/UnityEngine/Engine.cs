@@ -16,14 +16,12 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static int _seed;
 		static System.Random _generator = new System.Random(0);
 		/// <summary>
 		/// The same seed gives the same values again.
 		/// </summary>
 		public static int seed {
-			get { return _seed; }
-			set { _seed = value; _generator = new System.Random(value); }
+			set { _generator = new System.Random(value); }
 		}
 		public static float value { get { return (float)_generator.NextDouble(); } }
 	}

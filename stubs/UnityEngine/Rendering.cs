@@ -87,7 +87,6 @@ namespace UnityEngine {
 			public Vector3 position { get; set; }
 		}
 		Particle[] _particles = new Particle[0];
-		public int particleCount { get { return _particles.Length; } }
 		public void SetParticles(Particle[] particles, int size) {
 			_particles = new Particle[size];
 			Array.Copy(particles, _particles, size);
