@@ -37,6 +37,11 @@ public class LibraryTests {
 		Assert.Throws<ArgumentException>(() => new BezierCurve(new float[2][], new float[1][], new float[2][]));
 		Assert.Throws<ArgumentException>(() => new PolyLine(new float[][] { new float[2] }).AddCoord(new float[3]));
 		Assert.Throws<ArgumentException>(() => new PolyLine(new float[][] { new float[2], new float[3] }));
+		var started = new PolyLine();
+		started.AddCoord(new[] { 1f, 2 });
+		started.AddCoord(new[] { 3f, 4 });
+		Assert.Equal(2, started.Length);
+		Assert.Throws<ArgumentException>(() => started.AddCoord(new float[3]));
 		Assert.Throws<ArgumentException>(() => new AnimClip(new Action<float[]>[2], new[] { Rise(0) }));
 	}
 
@@ -58,6 +63,15 @@ public class LibraryTests {
 			for (var i = 0; i < line.Length; i++)
 				Assert.Equal(expected[i], line[i]);
 		}
+
+		var points = new[] { new EditPoint(new[] { 0f, 0 }, new[] { 0f, 0 }, new[] { 1f, 5 }), new EditPoint(new[] { 1f, 5 }, new[] { 2f, 10 }, new[] { 3f, 15 }) };
+		var edited = new AnimCurve(points);
+		edited.AsPolyLine(BezierConversion.Axial, 1f / 60);
+		points[1].coord[1] = 20;
+		edited.Dirty();
+		var rebuilt = edited.AsPolyLine(BezierConversion.Axial, 1f / 60);
+		var near = rebuilt[61];
+		Assert.InRange(near[1] - edited.ValueAtAxis(near[0], 0, 0.001f)[1], -0.1f, 0.1f);
 	}
 
 	[Fact]
@@ -90,6 +104,11 @@ public class LibraryTests {
 		Assert.Equal(rising, clip.Sample(4.5f)[0][0]);
 		clip.loopType = AnimInfinity.cycleStacked;
 		Assert.Equal(rising + 20, clip.Sample(4.5f)[0][0], 4);
+		Assert.Equal(0f, clip.Sample(-3)[0][0]);
+		clip.cropStart = t0 + 0.5f;
+		clip.cropEnd = t0 + 1.5f;
+		clip.end = 1;
+		Assert.InRange(clip.Sample(1.25f)[0][0], 8.6f, 8.9f);
 	}
 
 	[Fact]

@@ -154,7 +154,7 @@ namespace AnimationKlamotte
 			
 			// if x is before the beginning of the clip, use the start.
 			if (cycles < 0.0f && preInfinity == AnimInfinity.linear)
-				keyPos = 0.0f;
+				keyPos = cycles = 0.0f;
 				
 			// if x is within the number of loops, finite end repetitions
 			if (cycles <= loops) {
@@ -196,10 +196,10 @@ namespace AnimationKlamotte
 				// chceck if the first breakpoint is late into the series
 				// if so, the amount of which it is late times the spline's position along the range
 				// this is to keep the front end of the curve's timing consistent
+				// Each pass adds the rise from cropFront, the first point at or after cropStart, to
+				// frontOffset, the last point at or before cropEnd.
 				var frontOffset = 0;
-				// The loop never breaks after setting frontOffset, so the last pass (j == Length)
-				// leaves it at the last point. It stays 0 only when the first point lies after
-				// cropEnd.
+				var cropFront = 0;
 				if (cycles != 0.0f && curInfinity == AnimInfinity.cycleStacked) {
 					for (var j = 1; j < cropLine.Length+1; j++) {
 						// single knot animation has a back, is not a loop, and should be sampled with 'before' rules.
@@ -208,7 +208,10 @@ namespace AnimationKlamotte
 						// single knot animation has a back, is not a loop, and should be sampled with 'after' rules.
 						if (j == cropLine.Length || cropLine[j][0] > cropEnd) {
 							frontOffset = j-1;
+							break;
 						}
+						if (cropLine[j-1][0] < cropStart)
+							cropFront = j;
 					}
 				}
 					
@@ -228,7 +231,7 @@ namespace AnimationKlamotte
 							// curve going 0 to 10 sampled at cycles 2.3 gets +20. (int) truncates
 							// toward zero.
 							if (cycles != 0.0f && curInfinity == AnimInfinity.cycleStacked)
-								outValues[i][k] += (cropLine[frontOffset][k+1] - cropLine[0][k+1]) * (int)cycles;
+								outValues[i][k] += (cropLine[frontOffset][k+1] - cropLine[cropFront][k+1]) * (int)cycles;
 						}
 						break;
 					}
@@ -240,7 +243,7 @@ namespace AnimationKlamotte
 							
 							// loop back the front values if stacking the animation end before the back
 							if (cycles != 0.0f && curInfinity == AnimInfinity.cycleStacked)
-								outValues[i][k] += (cropLine[frontOffset][k+1] - cropLine[0][k+1]) * (int)cycles;
+								outValues[i][k] += (cropLine[frontOffset][k+1] - cropLine[cropFront][k+1]) * (int)cycles;
 						}
 						break;
 					}

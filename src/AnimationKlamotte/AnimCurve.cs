@@ -24,10 +24,15 @@ namespace AnimationKlamotte
 		
 		/// <summary>
 		/// These members hide the base ones, and hiding is not virtual. Bit 2 marks the axial line
-		/// stale. Base methods, Dirty included, still read and write BezierCurve's _update and
-		/// UPDATEBITS.
+		/// stale. Base methods still read and write BezierCurve's _update and UPDATEBITS; Dirty
+		/// resets both fields.
 		/// </summary>
 		new protected static int UPDATEBITS = 7;
+		
+		public override void Dirty() {
+			base.Dirty();
+			_update = UPDATEBITS;
+		}
 		
 		/// <summary>
 		/// The start.

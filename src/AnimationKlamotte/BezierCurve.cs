@@ -91,9 +91,9 @@ namespace AnimationKlamotte
 		/// <summary>
 		/// Sets the _update flag to indicate that the cached information no longer represents the curve.
 		/// </summary>
-		public void Dirty() {
-			// Resets BezierCurve's own _update to its UPDATEBITS. A subclass field hidden with new
-			// keeps its value.
+		public virtual void Dirty() {
+			// Resets BezierCurve's own _update to its UPDATEBITS. A subclass that hides _update with
+			// new overrides this to reset its own field too.
 			_update = UPDATEBITS;
 		}
 		

@@ -13,8 +13,8 @@ namespace AnimationKlamotte
 		private List<float[]> _coords;
 		
 		/// <summary>
-		/// Only the float[][] constructor sets this. AddCoord checks every point after the first
-		/// against it.
+		/// Set by the float[][] constructor, or by the first point AddCoord adds to an empty line.
+		/// AddCoord checks every point after the first against it.
 		/// </summary>
 		private int _dimensions;
 		
@@ -68,7 +68,8 @@ namespace AnimationKlamotte
 		/// </summary>
 		/// <param name="inCoord">Coordinate of same size as other coords</param>
 		public void AddCoord(float[] inCoord) {
-			if (_coords.Count == 0 || inCoord.Length == _dimensions)
+			if (_coords.Count == 0) _dimensions = inCoord.Length;
+			if (inCoord.Length == _dimensions)
 				_coords.Add(inCoord);
 			else
 				throw new ArgumentException ("PolyLine AddCoord received a coordinate with the wrong number of dimensions");
