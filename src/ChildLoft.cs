@@ -74,8 +74,8 @@ public class ChildLoft : UEditorBase {
 
                 // Each vertex after the first in a curve closes a quad with its predecessor and
                 // with the previous curve. Corner b is the vertex at the same s in the previous
-                // curve when both curves have equal length.
-                if (ol > 0 && s > 0) {
+                // curve.
+                if (ol > 0 && s > 0 && s < prevCurve.Length) {
                     indices[indicesIndex + 0] = outputIndex - prevCurve.Length - 1; // a
                     indices[indicesIndex + 1] = outputIndex - prevCurve.Length; // b
                     indices[indicesIndex + 2] = outputIndex - 1; // c
@@ -85,9 +85,24 @@ public class ChildLoft : UEditorBase {
                     indices[indicesIndex + 5] = outputIndex - 1; // c
                     
                     indicesIndex += 6;
+                } else if (ol > 0 && s > 0) {
+                    // Past the previous curve's end, one triangle with its last point.
+                    indices[indicesIndex + 0] = outputIndex - s - 1; // b
+                    indices[indicesIndex + 1] = outputIndex; // d
+                    indices[indicesIndex + 2] = outputIndex - 1; // c
+                    indicesIndex += 3;
                 }
                 
                 outputIndex++;
+            }
+            
+            // Past this curve's end, each further point of the previous curve makes one triangle
+            // with this curve's last point.
+            for (int s = curCurve.Length; ol > 0 && s < prevCurve.Length; s++) {
+                indices[indicesIndex + 0] = outputIndex - curCurve.Length - prevCurve.Length + s - 1; // a
+                indices[indicesIndex + 1] = outputIndex - curCurve.Length - prevCurve.Length + s; // b
+                indices[indicesIndex + 2] = outputIndex - 1; // c
+                indicesIndex += 3;
             }
             
             prevCurve = curCurve;

@@ -81,11 +81,11 @@ public class ExplodeChildren : UEditorBase {
             // we predict where the source object would lie first, so we start the raycast down the line.
             tmpTarget = tmpSourceBounds.center + (_impulse[i]) * Mathf.Sqrt(tmpUsageTime) + gravityPerSecond * tmpUsageTime * tmpUsageTime;
             
-            Vector3 tmpDiff = tmpTarget - _children[i].position;
+            Vector3 tmpDiff = tmpTarget - _children[i].renderer.bounds.center;
             RaycastHit tmpHit;
             
             // center the object based on the raycast.
-            if (terrain.Raycast(new Ray(_children[i].renderer.bounds.center, tmpDiff), out tmpHit, tmpDiff.sqrMagnitude)) {
+            if (terrain.Raycast(new Ray(_children[i].renderer.bounds.center, tmpDiff), out tmpHit, tmpDiff.magnitude)) {
                 tmpTarget = tmpHit.point;
                 _hitTime[i] = tmpUsageTime;
             } else {

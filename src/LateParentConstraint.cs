@@ -25,7 +25,7 @@ public class LateParentConstraint : UEditorBase {
             _transform.rotation = parentObject.rotation;
         } else if (!useFixedUpdate) {
             // playmode lerping
-            if (positionSmoothFactor < 1) {
+            if (positionSmoothFactor < 1 || rotationSmoothFactor < 1) {
                 _transform.position = Vector3.Lerp(_transform.position, parentObject.position, positionSmoothFactor);
                 _transform.rotation = Quaternion.Slerp(_transform.rotation, parentObject.rotation, rotationSmoothFactor);
             } else {
@@ -36,7 +36,7 @@ public class LateParentConstraint : UEditorBase {
     }
     void FixedUpdate () {
         if (useFixedUpdate) {
-            if (positionSmoothFactor < 1) {
+            if (positionSmoothFactor < 1 || rotationSmoothFactor < 1) {
                 // Factors are scaled against 0.02 s steps. At a fixedDeltaTime of 0.01, a factor
                 // of 0.1 becomes 0.05, which keeps the rate per second unchanged.
                 _transform.position = Vector3.Lerp(_transform.position, parentObject.position, positionSmoothFactor / 0.02f * Time.fixedDeltaTime);

@@ -21,7 +21,7 @@ public class ParentConstraint : UEditorBase {
 			_transform.rotation = parentObject.rotation;
         } else if (!useFixedUpdate) {
             // playmode lerping
-            if (positionSmoothFactor < 1) {
+            if (positionSmoothFactor < 1 || rotationSmoothFactor < 1) {
                 _transform.position = Vector3.Lerp(_transform.position, parentObject.position, positionSmoothFactor);
                 _transform.rotation = Quaternion.Slerp(_transform.rotation, parentObject.rotation, rotationSmoothFactor);
             } else {
@@ -32,7 +32,7 @@ public class ParentConstraint : UEditorBase {
     }
     void FixedUpdate () {
         if (useFixedUpdate) {
-            if (positionSmoothFactor < 1) {
+            if (positionSmoothFactor < 1 || rotationSmoothFactor < 1) {
                 // Scaled against 0.02 s steps, so the convergence per second does not change with
                 // fixedDeltaTime.
                 _transform.position = Vector3.Lerp(_transform.position, parentObject.position, positionSmoothFactor / 0.02f * Time.fixedDeltaTime);

@@ -74,6 +74,10 @@ public class UMatrixSequence : UEditorBase {
 			// an unscaled parent.
 			outputS[adjustI] = new float[]{keyTimes[adjustI],child.lossyScale.x,child.lossyScale.y,child.lossyScale.z};
 		}
+		// A target among the children is no key, so the arrays hold the markers only.
+		Array.Resize(ref output, output.Length - adjust);
+		Array.Resize(ref outputR, outputR.Length - adjust);
+		Array.Resize(ref outputS, outputS.Length - adjust);
 		
 		matrixClip = new AnimClip(new Action<float[]>[]{SetPosition,SetRotation,SetScale}, new AnimCurve[] {new AnimCurve(output), new AnimCurve(outputR),new AnimCurve(outputS)});
 		// One mode governs before, during and after the keys.

@@ -105,7 +105,8 @@ public class UPlaybackControl : UEditorBase {
                 // value than on the last frame. With messageOffsets 2 and messageFrequency 0.5,
                 // going from 2.4 to 2.6 moves the phase from 0.4 to 0.1, so the message is sent
                 // once a period. A zero messageFrequency gives NaN, and the message never fires.
-                if ((EditorTime.time - messageOffsets[i]) % messageFrequency[i] < (_previousTime - messageOffsets[i]) % messageFrequency[i]) {
+                // Like a one-shot message, it waits until time is past messageOffsets.
+                if (EditorTime.time > messageOffsets[i] && (EditorTime.time - messageOffsets[i]) % messageFrequency[i] < (_previousTime - messageOffsets[i]) % messageFrequency[i]) {
                     messageTargets[i].SendMessage(messages[i], SendMessageOptions.DontRequireReceiver);
                 }
             } else {

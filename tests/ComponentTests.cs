@@ -64,19 +64,20 @@ public class ComponentTests {
 		Near(new Vector3(1, 0, 0), Forward(child));
 
 		Application.isPlaying = true;
-		constraint.positionSmoothFactor = 0.5f;
 		constraint.rotationSmoothFactor = 0.5f;
 		parent.transform.position = new Vector3(8, 0, 0);
 		parent.transform.rotation = Quaternion.identity;
 		Send("Update", child);
-		Near(new Vector3(6, 0, 0), child.transform.position);
+		Near(new Vector3(8, 0, 0), child.transform.position);
 		Near(new Vector3(1, 0, 1).normalized, Forward(child));
 
 		constraint.useFixedUpdate = true;
+		constraint.positionSmoothFactor = 0.5f;
+		parent.transform.position = new Vector3(12, 0, 0);
 		Send("Update", child);
-		Near(new Vector3(6, 0, 0), child.transform.position);
+		Near(new Vector3(8, 0, 0), child.transform.position);
 		Send("FixedUpdate", child);
-		Near(new Vector3(7, 0, 0), child.transform.position);
+		Near(new Vector3(10, 0, 0), child.transform.position);
 	}
 
 	[Fact]
@@ -196,7 +197,7 @@ public class ComponentTests {
 	[Fact]
 	public void MatrixSequenceFollowsTheMarkers() {
 		var path = Make(Vector3.zero);
-		for (var i = 0; i < 4; i++) {
+		for (var i = 0; i < 5; i++) {
 			var marker = Make(new Vector3(i, 0, 0), path.transform);
 			marker.transform.rotation = Quaternion.Euler(0, 30 * i, 0);
 			marker.transform.localScale = Vector3.one * (1 + i);
@@ -204,7 +205,7 @@ public class ComponentTests {
 		var cart = Make(Vector3.zero, path.transform);
 		var sequence = path.AddComponent<UMatrixSequence>();
 		sequence.target = cart.transform;
-		sequence.keyTimes = new float[] { 0, 1, 2, 3 };
+		sequence.keyTimes = new float[] { 0, 1, 2, 3, 4 };
 		Load(path);
 		Time.time = 1.5f;
 		Send("Update", path);

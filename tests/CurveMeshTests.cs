@@ -66,6 +66,20 @@ public class CurveMeshTests {
 		Make(Vector3.zero, loft.transform);
 		Send("Awake", loft);
 		Assert.Equal(6, mesh.vertices.Length);
+
+		// Ribs of 3 and 5 points, in both orders.
+		var expected = new[] { new[] { 0, 1, 3, 1, 4, 3, 1, 2, 4, 2, 5, 4, 2, 6, 5, 2, 7, 6 }, new[] { 0, 1, 5, 1, 6, 5, 1, 2, 6, 2, 7, 6, 2, 3, 7, 3, 4, 7 } };
+		for (var longer = 1; longer >= 0; longer--) {
+			var uneven = Make(Vector3.zero);
+			uneven.AddComponent<ChildLoft>();
+			var ribs = new[] { Make(Vector3.zero, uneven.transform), Make(Vector3.zero, uneven.transform) };
+			Curve(ribs[0], 0, 0.5f);
+			Curve(ribs[1], 2, 0.5f);
+			Make(new Vector3(4, 0, 2 * longer), ribs[longer].transform);
+			Make(new Vector3(5, 0, 2 * longer), ribs[longer].transform);
+			Load(uneven);
+			Assert.Equal(expected[1 - longer], uneven.GetComponent<MeshFilter>().sharedMesh.triangles);
+		}
 	}
 
 	[Fact]
@@ -156,6 +170,28 @@ public class CurveMeshTests {
 		EditorTime.editorTime = 2;
 		Send("_EditorUpdate", first);
 		Near(new Vector3(6, 1, 0), piece.position);
+
+		// At 60 frames a second in play mode the first piece stops where its path meets the ground.
+		Make(Vector3.zero).AddComponent<Camera>();
+		Application.isPlaying = true;
+		terrain.transform.position = Vector3.zero;
+		explode.gravityPerSecond = Physics.gravity;
+		explode.minForce = explode.maxForce = new Vector3(1, 0, 0);
+		explode.startTime = 0;
+		Send("Awake", first);
+		piece = first.transform.GetChild(0);
+		for (var frame = 0; frame <= 120; frame++) {
+			Time.time = frame / 60f;
+			Send("Update", first);
+		}
+		Near(new Vector3(0.565f, 0, 0), piece.position, 0.01f);
+		Application.isPlaying = false;
+		EditorTime.editorTime = 1;
+		Send("_EditorUpdate", first);
+		Near(new Vector3(0.565f, 0, 0), piece.position, 0.01f);
+		EditorTime.editorTime = 0.1f;
+		Send("_EditorUpdate", first);
+		Near(new Vector3(0.316f, 0.902f, 0), piece.position);
 	}
 
 	[Fact]

@@ -47,10 +47,10 @@ public class PlaybackTests {
 			Assert.Equal(clipTime, target.sampledTime, 3);
 		}
 
-		At(1.5f);
+		At(0);
 		receiver.pings = receiver.ticks = 0;
-		for (var frame = 0; frame < 20; frame++)
-			At(2.05f + frame * 0.1f);
+		for (var frame = 0; frame < 40; frame++)
+			At(0.05f + frame * 0.1f);
 		Assert.Equal(1, receiver.pings);
 		Assert.Equal(3, receiver.ticks);
 
@@ -83,13 +83,17 @@ public class PlaybackTests {
 		var audio = Soundtrack();
 		audio.clip = new AudioClip { length = 42 };
 		audio.isPlaying = true;
-		for (var i = 0; i < 100; i++) {
-			audio.time = 1 + i * 0.01f;
-			Time.time = audio.time - 0.5f;
-			Assert.Equal(audio.time / Scale, EditorTime.time, 5);
-		}
+		// At 60 frames a second the audio runs 0.1 s behind game time, counting up from 0.
+		var log = Output(() => {
+			for (var frame = 6; frame < 120; frame++) {
+				Time.time = frame / 60f;
+				audio.time = Time.time - 0.1f;
+				Assert.Equal(audio.time / Scale, EditorTime.time, 5);
+			}
+		});
+		Assert.Contains("Time diff: -0.1", log);
 		Time.time = 10;
-		Assert.Equal(10.5f / Scale, EditorTime.time, 4);
+		Assert.Equal(9.9f / Scale, EditorTime.time, 4);
 
 		audio.isPlaying = false;
 		Assert.Equal(42f, EditorTime.time);

@@ -59,11 +59,11 @@ namespace AnimationKlamotte {
                             // time is audio based, latency is a problem
                             if (myTransmission.isPlaying) {
                                 // Calibration: until an offset exists, the audio-minus-game-time
-                                // difference is collected once per distinct audio reading, and the
-                                // raw audio time is returned. After 100 samples, their mean
-                                // becomes the offset.
-                                if (myTransmission.audio.time > 0.1f && timeDiffWithAudio == 0) {
-                                    if (myTransmission.audio.time != prevSampledTime) {
+                                // difference is collected once per distinct audio reading above
+                                // 0.1 s, and the raw audio time is returned. After 100 samples,
+                                // their mean becomes the offset.
+                                if (timeDiffWithAudio == 0) {
+                                    if (myTransmission.audio.time > 0.1f && myTransmission.audio.time != prevSampledTime) {
                                         float tmpTimeDiff = myTransmission.audio.time - Time.time;
                                         
                                         // Repeated audio readings add no sample, so frames where

@@ -131,13 +131,13 @@ namespace UnityEngine {
 	}
 
 	/// <summary>
-	/// The ground here is flat at the height of the collider's transform.
+	/// The ground here is flat at the height of the collider's transform, and is hit only from above.
 	/// </summary>
 	public class Collider : Component {
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = new RaycastHit();
 			var distance = (transform.position.y - ray.origin.y) / ray.direction.y;
-			if (ray.direction.y == 0 || distance < 0 || distance > maxDistance)
+			if (ray.direction.y >= 0 || distance < 0 || distance > maxDistance)
 				return false;
 			hitInfo.point = ray.origin + ray.direction * distance;
 			return true;

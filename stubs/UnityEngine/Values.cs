@@ -22,6 +22,7 @@ namespace UnityEngine {
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 		public Vector3 normalized { get { return sqrMagnitude == 0 ? zero : this * (1 / (float)Math.Sqrt(sqrMagnitude)); } }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp(t, 0, 1); }
 		internal N.Vector3 n { get { return new N.Vector3(x, y, z); } }
