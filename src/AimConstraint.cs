@@ -47,9 +47,8 @@ public class AimConstraint : UEditorBase {
             }
         } else {
             if (method == Method.CopyForward || method == Method.CopyBoth) {
-                // With CopyForward or CopyBoth, the aim object's world position itself is used as
-                // the direction.
-                forward = objectAim.transform.position;
+                // With CopyForward or CopyBoth, the aim object's forward is used as the direction.
+                forward = objectAim.transform.forward;
             } else {
                 forward = objectAim.transform.position - _transform.position;
             }
@@ -63,9 +62,9 @@ public class AimConstraint : UEditorBase {
                 normUp = up - _transform.position;
             }
         } else {
-            // When up is copied, the up field is used and objectUp's position is not read.
+            // When up is copied, objectUp's own up is used.
             if (method == Method.CopyUp || method == Method.CopyBoth) {
-                normUp = up;
+                normUp = objectUp.transform.up;
             } else {
                 normUp = objectUp.transform.position - _transform.position;
             }

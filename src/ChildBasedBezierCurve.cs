@@ -37,7 +37,7 @@ public class ChildBasedBezierCurve : UEditorBase {
 	void OnDrawGizmos () {
         // The points are world positions captured at bake time. Moved children show only after a
         // re-bake.
-        for (int i = 1; i < _bakedCurve.Length; i++) {
+        for (int i = 1; i < bakedCurve.Length; i++) {
             Vector3 last = new Vector3(_bakedCurve[i - 1][0], _bakedCurve[i - 1][1],_bakedCurve[i - 1][2]);
             Vector3 cur = new Vector3(_bakedCurve[i][0], _bakedCurve[i][1], _bakedCurve[i][2]);
             

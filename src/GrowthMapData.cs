@@ -43,11 +43,12 @@ public class GrowthMapData : MonoBehaviour {
     List<GrowthMapCircle> _samples = new List<GrowthMapCircle>();
     
     /// <summary>
-    /// A fresh mesh is made on every call while the lists are kept, so the next Update refills it
+    /// The mesh is made on the first call and kept, like the lists, so the next Update refills it
     /// with every sample.
     /// </summary>
     void _Init () {
-        _outMesh = new Mesh();
+        if (_outMesh == null)
+            _outMesh = new Mesh();
         _filter = GetComponent<MeshFilter>();
         _filter.mesh = _outMesh;
     }

@@ -53,9 +53,9 @@ public class UPlaybackControl : UEditorBase {
         return -1;
     }
     /// <summary>
-    /// Both outputs stay -1 when the target is absent, when its first or last clip is null, or when
-    /// it has fewer scales than clips. Otherwise end = last offset + globalOffset + scale * length.
-    /// For example, 10 + 2 + 0.5 * 4 gives 14.
+    /// Both outputs stay -1 when the target is absent or has no clips, when its first or last clip
+    /// is null, or when it has fewer scales than clips. Otherwise end = last offset + globalOffset
+    /// + scale * length. For example, 10 + 2 + 0.5 * 4 gives 14.
     /// </summary>
     private void _GetObjectBounds (GameObject inAnimationTarget, out float startTime, out float endTime) {
         startTime = -1;
@@ -66,7 +66,7 @@ public class UPlaybackControl : UEditorBase {
             return;
         }
         int maxClip = clipsPerTarget[index].clips.Length - 1;
-        if (clipsPerTarget[index].clips[0] == null || clipsPerTarget[index].clips[maxClip] == null) {
+        if (maxClip == -1 || clipsPerTarget[index].clips[0] == null || clipsPerTarget[index].clips[maxClip] == null) {
             return;
         }
         if (clipsPerTarget[index].scales.Length < clipsPerTarget[index].clips.Length) {

@@ -26,6 +26,15 @@ public class ComponentTests {
 		Near(new Vector3(0, 0, -1), Forward(aimer));
 		Near(new Vector3(1, 0, 0), aimer.transform.up);
 
+		// CopyBoth with objects: their forward and up are copied.
+		aim.objectAim = target.transform;
+		aim.objectUp = Make(new Vector3(0, 5, 0)).transform;
+		aim.objectUp.rotation = Quaternion.LookRotation(Vector3.forward, new Vector3(0, -1, 0));
+		Send("Update", aimer);
+		Near(Vector3.forward, Forward(aimer));
+		Near(new Vector3(0, -1, 0), aimer.transform.up);
+		aim.objectAim = aim.objectUp = null;
+
 		// CopyNone: aim and up are points seen from the object.
 		aimer.transform.position = new Vector3(0, 0, 5);
 		aim.method = AimConstraint.Method.CopyNone;

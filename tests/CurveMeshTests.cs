@@ -18,13 +18,13 @@ public class CurveMeshTests {
 	public void ChildCurveBakesThroughTheChildrenAndDrawsGizmos() {
 		var holder = Make(new Vector3(0, 1, 0));
 		var curve = Curve(holder, 5, 0.25f);
+		var output = Output(() => Send("OnDrawGizmos", holder));
+		Assert.Equal(4, output.Split('\n').Count(l => l.StartsWith("Gizmos.DrawLine")));
 		var line = curve.bakedCurve;
 		Assert.Equal(5, line.Length);
 		Near(new Vector3(0, 0, 5), Point(line, 0));
 		Near(new Vector3(0.75f, 0, 5), Point(line, 1));
 		Near(new Vector3(3, 0, 5), Point(line, 4));
-		var output = Output(() => Send("OnDrawGizmos", holder));
-		Assert.Equal(4, output.Split('\n').Count(l => l.StartsWith("Gizmos.DrawLine")));
 	}
 
 	[Fact]

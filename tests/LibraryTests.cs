@@ -137,6 +137,10 @@ public class LibraryTests {
 		sequence.ApplyTime(1);
 		Assert.Equal(2 * first.Sample(1)[0][0], a[0][0], 4);
 		Assert.Empty(c[0]);
+
+		// Only relative clips: their values are set on their own.
+		new AnimSequence(new AnimClipBase[] { relative }).ApplyTime(1);
+		Assert.Equal(first.Sample(1)[0][0], a[a.Count - 1][0], 4);
 	}
 
 	[Fact]

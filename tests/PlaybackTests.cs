@@ -32,8 +32,9 @@ public class PlaybackTests {
 		var holder = Make(Vector3.zero);
 		var control = holder.AddComponent<UPlaybackControl>();
 		control.globalOffset = 10;
-		control.animationTargets = new[] { target };
-		control.clipsPerTarget = new[] { Sequence(clips, new float[] { 0, 5 }, new float[] { 1, 2 }) };
+		// A target whose sequence has no clips yet is passed over.
+		control.animationTargets = new[] { Make(Vector3.zero), target };
+		control.clipsPerTarget = new[] { Sequence(new AnimationClip[0], new float[0], new float[0]), Sequence(clips, new float[] { 0, 5 }, new float[] { 1, 2 }) };
 		control.messageTargets = new[] { receiver.gameObject, receiver.gameObject };
 		control.messages = new[] { "Ping", "Tick" };
 		control.messageOffsets = new float[] { 2, 2 };

@@ -104,11 +104,13 @@ namespace AnimationKlamotte
 			// polylines. Curves that yield no points are skipped.
 			var inStart = 0.0f;
 			var inEnd = 0.0f;
+			var found = false;
 			for (var i = 0; i < inCurves.Length; i++){
 				var line = inCurves[i].AsPolyLine(BezierConversion.Axial, 1.0f/FPS);
 				if (line.Length == 0)
 					continue;
-				if (i == 0) {
+				if (!found) {
+					found = true;
 					inStart = line[0][0];
 					inEnd = line[line.Length-1][0];
 				}

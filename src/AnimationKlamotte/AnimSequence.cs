@@ -59,8 +59,9 @@ namespace AnimationKlamotte
 		
 			ClipsAtTime (inTime, out activeClip, out relativeClips);
 			
-				var setters = new List<Action<float[]>>(((AnimClip)activeClip).setterFunctions);
-				var values = new List<float[]>(activeClip.Sample(inTime));
+				// With only relative clips there is no active clip, and the relative values stand alone.
+				var setters = new List<Action<float[]>>(((AnimClip)activeClip)?.setterFunctions ?? new Action<float[]>[0]);
+				var values = new List<float[]>(activeClip?.Sample(inTime) ?? new float[0][]);
 
 				// Relative values are added element by element onto a setter that already has
 				// values. Setters not yet present are appended with their own values.

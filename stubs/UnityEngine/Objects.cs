@@ -144,6 +144,7 @@ namespace UnityEngine {
 		}
 		public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
 		}
