@@ -8,8 +8,8 @@ using AnimationKlamotte;
 /// </summary>
 public class AimConstraint : UEditorBase {
     /// <summary>
-    /// CopyForward and CopyBoth treat aim as a direction; the other methods treat it as a world
-    /// point. The same applies to up with CopyUp and CopyBoth.
+    /// CopyForward and CopyBoth treat aim as a direction, or copy objectAim's forward; the other
+    /// methods treat it as a world point. The same applies to up with CopyUp and CopyBoth.
     /// </summary>
     public enum Method { CopyNone, CopyForward, CopyUp, CopyBoth };
     
