@@ -39,15 +39,14 @@ namespace AnimationKlamotte
 		/// Input tangent, coordinate, and output tangent arrays
 		/// </summary>
 		public BezierCurve(float[][] inInTans, float[][] inCoords, float[][] inOutTans) {
-			// Despite its name, dimensions counts edit points. Each EditPoint checks its own value
-			// lengths.
-			var dimensions = inInTans.Length;
-			if (dimensions != inOutTans.Length || dimensions != inCoords.Length)
+			// Each EditPoint checks its own value lengths.
+			var pointCount = inInTans.Length;
+			if (pointCount != inOutTans.Length || pointCount != inCoords.Length)
                 throw new ArgumentException("BezierCurve argument length mismatch. Tangents and breakpoints must have same number of values.");
 
-			_curvePoints = new EditPoint[dimensions];
+			_curvePoints = new EditPoint[pointCount];
 			
-			for (var i = 0; i < dimensions; i++) {
+			for (var i = 0; i < pointCount; i++) {
 				_curvePoints[i] = new EditPoint(inInTans[i], inCoords[i], inOutTans[i]);
 			}
 		}
