@@ -51,27 +51,27 @@ namespace AnimationKlamotte {
                 timeScale = 1.0f / (29.0f / 40.0f);
             	if (Application.isPlaying) {
                     if (Camera.main != null) {
-                        AudioSource myTransmission = Camera.main.GetComponent<AudioSource>();
-                        if (myTransmission != null &&
-                            myTransmission.audio != null &&
-                            myTransmission.clip != null &&
-                            myTransmission.enabled) {
+                        AudioSource audioSource = Camera.main.GetComponent<AudioSource>();
+                        if (audioSource != null &&
+                            audioSource.audio != null &&
+                            audioSource.clip != null &&
+                            audioSource.enabled) {
                             // time is audio based, latency is a problem
-                            if (myTransmission.isPlaying) {
+                            if (audioSource.isPlaying) {
                                 // Calibration: until an offset exists, the audio-minus-game-time
                                 // difference is collected once per distinct audio reading above
                                 // 0.1 s, and the raw audio time is returned. After 100 samples,
                                 // their mean becomes the offset.
                                 if (timeDiffWithAudio == 0) {
-                                    if (myTransmission.audio.time > 0.1f && myTransmission.audio.time != prevSampledTime) {
-                                        float tmpTimeDiff = myTransmission.audio.time - Time.time;
+                                    if (audioSource.audio.time > 0.1f && audioSource.audio.time != prevSampledTime) {
+                                        float tmpTimeDiff = audioSource.audio.time - Time.time;
                                         
                                         // Repeated audio readings add no sample, so frames where
                                         // the audio position stalls do not skew the mean.
                                         diffSamples[curSample++] = tmpTimeDiff;
                                         
                                         // keep track of this, because when the audio freezes we don't want to freeze on the spot
-                                        prevSampledTime = myTransmission.audio.time;
+                                        prevSampledTime = audioSource.audio.time;
                                     }
                                     
                                     if (curSample == diffSamples.Length) {
@@ -82,17 +82,17 @@ namespace AnimationKlamotte {
                                         timeDiffWithAudio = tmpAveSum / diffSamples.Length;
                                         Debug.Log("Time diff: " + timeDiffWithAudio);
                                     }
-                                    return myTransmission.audio.time / timeScale;
+                                    return audioSource.audio.time / timeScale;
                                     
                                 } else {
-                                    if (myTransmission.audio.time != prevSampledTime) {
-                                        float tmpTimeDiff = myTransmission.audio.time - Time.time;
+                                    if (audioSource.audio.time != prevSampledTime) {
+                                        float tmpTimeDiff = audioSource.audio.time - Time.time;
                                         
                                         // smoothly adjust to the current time
                                         timeDiffWithAudio -= (timeDiffWithAudio - tmpTimeDiff) * 0.05f;
 
                                         // keep track of this, because when the audio freezes we don't want to freeze on the spot
-                                        prevSampledTime = myTransmission.audio.time;
+                                        prevSampledTime = audioSource.audio.time;
                                     }
 	            					return (Time.time + timeDiffWithAudio) / timeScale;
                                 }
@@ -100,7 +100,7 @@ namespace AnimationKlamotte {
                                 
                             } else {
                                 // A source that is not playing reports its clip length.
-                                return myTransmission.clip.length;
+                                return audioSource.clip.length;
                             }
                         }
                     }
