@@ -70,7 +70,7 @@ public class ChildLoft : UEditorBase {
                 // object's space.
                 vertices[outputIndex] = transform.worldToLocalMatrix.MultiplyPoint(new Vector3(curCurve[s][0], curCurve[s][1], curCurve[s][2]));
                 // u runs from 0 to 1 across the curves, and v runs from 0 to 1 along each curve.
-                uv[outputIndex] = new Vector2((float)ol / (float)(_transform.childCount - 1), (float)s / (float)(curCurve.Length - 1));
+                uv[outputIndex] = new Vector2((float)ol / (_transform.childCount - 1), (float)s / (curCurve.Length - 1));
 
                 // Each vertex after the first in a curve closes a quad with its predecessor and
                 // with the previous curve. Corner b is the vertex at the same s in the previous

@@ -167,7 +167,7 @@ namespace AnimationKlamotte
 				else if (delta + tolerance < axialStep) {
 					
 					// if even the end is too near, sampling is done
-					if (interval == (float)maxParameter)
+					if (interval == maxParameter)
 						break;
 					
 					// Each accepted point restarts the search between itself and maxParameter. The
@@ -181,8 +181,8 @@ namespace AnimationKlamotte
 					curCoord = maybeCoord;
 					outCoords.Add(curCoord);
 					low = interval;
-					high = (float)maxParameter;
-					interval = (float)maxParameter;
+					high = maxParameter;
+					interval = maxParameter;
 				}
 			}
 			

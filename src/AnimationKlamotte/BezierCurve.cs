@@ -115,7 +115,7 @@ namespace AnimationKlamotte
 			int idx = (int)param;
 		
 			// wrap the param around 1-0 based on index
-			param -= (float)idx;
+			param -= idx;
 		
 			// Assumes every edit point has the same length.
 			var arrLen = _curvePoints[idx].coord.Length;
@@ -256,7 +256,7 @@ namespace AnimationKlamotte
 				else if (adjDistance + sampleTolerance < sampleStep) {
 					
 					// if even the end is too near, sampling is done
-					if (interval == (float)maxParameter)
+					if (interval == maxParameter)
 						break;
 					
 					low = interval;
@@ -268,8 +268,8 @@ namespace AnimationKlamotte
 					curCoord = maybeCoord;
 					outCoords.Add(curCoord);
 					low = interval;
-					high = (float)maxParameter;
-					interval = (float)maxParameter;
+					high = maxParameter;
+					interval = maxParameter;
 				}
 			}
 			
