@@ -60,7 +60,7 @@ namespace AnimationKlamotte
 		/// <param name="mode">Selects axial (time-weighted) or Resampled (line-weighted) generation modes</param>
 		public override PolyLine AsPolyLine(BezierConversion mode, float argument) {
 		
-			// _Retimed fills slot 2 of this class's array. _Drawable and _Resampled are base
+			// _Retimed fills the Axial slot of this class's array. _Drawable and _Resampled are base
 			// methods and fill the base's own _lines, which the base's AsPolyLine allocates.
 			if (_lines[(int)mode] == null)
 				_lines[(int)mode] = new PolyLine();
@@ -129,11 +129,11 @@ namespace AnimationKlamotte
 			
 			// if maximum parameter is newly 0, or parameter step is 0, there is no valid output
 			if (maxParameter <= 0 || axialStep <= 0.0f)
-				return _lines[2];
+				return _lines[(int)BezierConversion.Axial];
 			
 			// if line positions are current, return the current line
 			if ((_update >> 2) % 2 == 0)
-				return _lines[2];
+				return _lines[(int)BezierConversion.Axial];
 		
 			// count update
 			_update = _update - 4;
@@ -191,9 +191,9 @@ namespace AnimationKlamotte
 			outCoords.Add (ValueAtParam(maxParameter));
 			
 			// repurpose the coords list into a new polyline
-			_lines[2].SetCoords(outCoords);
+			_lines[(int)BezierConversion.Axial].SetCoords(outCoords);
 			
-			return _lines[2];		
+			return _lines[(int)BezierConversion.Axial];		
 		}
 	}
 }

@@ -176,11 +176,11 @@ namespace AnimationKlamotte
 		{
 			// if maximum parameter is newly 0, there is no valid output
 			if (maxParameter <= 0 || parameterStep <= 0.0f)
-				return _lines[0];
+				return _lines[(int)BezierConversion.Linear];
 			
 			// if line positions are current, return the current line
 			if (_update % 2 == 0)
-				return _lines[0];
+				return _lines[(int)BezierConversion.Linear];
 		
 			// count update
 			_update = _update - 1;
@@ -196,10 +196,10 @@ namespace AnimationKlamotte
 			}
 			
 			outCoords.Add(ValueAtParam(maxParameter));
-			_lines[0].SetCoords(outCoords);
+			_lines[(int)BezierConversion.Linear].SetCoords(outCoords);
 			
 			// return
-			return _lines[0];
+			return _lines[(int)BezierConversion.Linear];
 		}
 		
 		/// <summary>
@@ -212,11 +212,11 @@ namespace AnimationKlamotte
 			
 			// if maximum parameter is newly 0, or parameter step is 0, there is no valid output
 			if (maxParameter <= 0 || sampleDistance <= 0.0f)
-				return _lines[1];
+				return _lines[(int)BezierConversion.Resampled];
 			
 			// if line positions are current, return the current line
 			if ((_update >> 1) % 2 == 0)
-				return _lines[1];
+				return _lines[(int)BezierConversion.Resampled];
 		
 			// count update
 			_update = _update - 2;
@@ -278,9 +278,9 @@ namespace AnimationKlamotte
 				outCoords.Add (ValueAtParam(maxParameter));
 			
 			// repurpose the coords list into a new polyline
-			_lines[1].SetCoords(outCoords);
+			_lines[(int)BezierConversion.Resampled].SetCoords(outCoords);
 			
-			return _lines[1];		
+			return _lines[(int)BezierConversion.Resampled];		
 		}
 		
 	}
