@@ -28,15 +28,15 @@ namespace AnimationKlamotte
 		public override void AddClip(AnimClipBase inClip){
 			// Same ordered insert as the base. A clip that is not an AnimClip throws
 			// InvalidCastException at the cast.
-			var inserter = false;
+			var inserted = false;
 			for (var i = 0; i < clips.Count; i++) {
 				if (inClip.start < clips[i].start) {
 					clips.Insert(i, (AnimClip)inClip);
-					inserter = true;
+					inserted = true;
 					break;
 				}
 			}
-			if (!inserter)
+			if (!inserted)
 				clips.Add((AnimClip)inClip);
 			
 			for (int i = 0; i < ((AnimClip)inClip).setterFunctions.Length; i++) {

@@ -38,15 +38,15 @@ namespace AnimationKlamotte
 		public virtual void AddClip(AnimClipBase inClip){
 			// Inserts before the first clip that starts later, so clips with equal starts keep
 			// insertion order.
-			var inserter = false;
+			var inserted = false;
 			for (var i = 0; i < clips.Count; i++) {
 				if (inClip.start < clips[i].start) {
 					clips.Insert(i, inClip);
-					inserter = true;
+					inserted = true;
 					break;
 				}
 			}
-			if (!inserter)
+			if (!inserted)
 				clips.Add(inClip);
 		}
 		
